@@ -11,9 +11,14 @@ namespace Nap.NapECS
 
         private uint _current;
 
-        public uint Generate()
+        public EcsIdGenerator(uint startId)
         {
-            return default(uint);
+            _current = startId;
+        }
+
+        public uint GetId()
+        {
+            return ++_current;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Nap.NapECS
 		/// Explicit interface implementation: callable only through an ICreatable reference, not on
 		/// an EcsWorldManager variable.
 		/// </summary>
-		void ICreatable.Init()
+		void ICreatable.Create()
 		{
 		}
 

@@ -18,7 +18,7 @@ namespace Nap.NapECS {
         /// </summary>
         public static T New(EcsWorld world) {
             if (s_Pool == null) {
-                s_Pool = new ObjectPool<T>(initBufferSize, initBufferSize, null, StoreHandler);
+                s_Pool = new ObjectPool<T>(initBufferSize, initBufferSize, null, null);
             }
 
             var component = s_Pool.Spawn();
@@ -32,7 +32,7 @@ namespace Nap.NapECS {
         /// </summary>
         public static T New() {
             if (s_Pool == null) {
-                s_Pool = new ObjectPool<T>(initBufferSize, initBufferSize, null, StoreHandler);
+                s_Pool = new ObjectPool<T>(initBufferSize, initBufferSize, null, null);
             }
 
             var component = s_Pool.Spawn();

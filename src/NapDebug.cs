@@ -13,6 +13,7 @@ namespace Nap.NapECS
                      [Optional]string msg,
                      [Optional]UnityEngine.Object context)
         {
+            Debug.Assert(cond, msg, context);
         }
     }
 }
