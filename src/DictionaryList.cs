@@ -12,6 +12,11 @@ namespace Nap.NapECS {
         private List<TValue> _list;
         private Dictionary<TKey, TValue> _dict;
 
+        public DictionaryList() {
+            _list = new List<TValue>();
+            _dict = new Dictionary<TKey, TValue>();
+        }
+
         public void Clear() {
             _list.Clear();
             _dict.Clear();

@@ -108,6 +108,7 @@ namespace Nap.NapECS {
         /// </summary>
         internal void Init(EcsWorld world, Action<EcsComponent> storeHandler) {
             _refWorld = world;
+            id = world.componentGroup.componentIdGenerator.GetId();
             _storeHandler = storeHandler;
             Reset();
             OnPostInit();

@@ -12,6 +12,12 @@ namespace Nap.NapECS {
         public EcsIdGenerator componentIdGenerator;
         private Dictionary<int, uint> _unityInstanceIdToComponentIdDict;
 
+        public EcsComponentGroup() {
+            componentList = new DictionaryList<uint, EcsComponent>();
+            componentIdGenerator = new EcsIdGenerator(EcsIdGenerator.ComponentStartID);
+            _unityInstanceIdToComponentIdDict = new Dictionary<int, uint>();
+        }
+
         /// <summary>
         /// Indexer assignment, so binding an instance id that is already bound replaces the old
         /// component id instead of throwing.

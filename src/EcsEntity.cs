@@ -23,6 +23,11 @@ namespace Nap.NapECS {
         private Dictionary<Type, uint> _typeToComponentIdDict;
         private EcsWorld _refWorld;
 
+        public EcsEntity() {
+            _componentIdList = new List<uint>();
+            _typeToComponentIdDict = new Dictionary<Type, uint>();
+        }
+
         /// <summary>
         /// 实体ID
         /// </summary>
@@ -58,6 +63,10 @@ namespace Nap.NapECS {
         }
 
         public void Reset() {
+            _isPause = false;
+            _isPreload = false;
+            _componentIdList.Clear();
+            _typeToComponentIdDict.Clear();
         }
 
         /// <summary>

@@ -12,6 +12,12 @@ namespace Nap.NapECS {
         public EcsIdGenerator entityIdGenerator;
         private Dictionary<int, uint> _unityInstanceIdToEntityIdDict;
 
+        public EcsEntityGroup() {
+            entityList = new DictionaryList<uint, EcsEntity>();
+            entityIdGenerator = new EcsIdGenerator(EcsIdGenerator.EntityStartID);
+            _unityInstanceIdToEntityIdDict = new Dictionary<int, uint>();
+        }
+
         public void Destroy() {
             Dispose();
         }

@@ -10,6 +10,11 @@ namespace Nap.NapECS
     {
         public List<EcsFilter> filterList;
 
+        public EcsFilterGroup()
+        {
+            filterList = new List<EcsFilter>();
+        }
+
         public void Destroy()
         {
         }

@@ -10,6 +10,11 @@ namespace Nap.NapECS
     {
         public DictionaryList<Type, EcsSystem> systemList;
 
+        public EcsSystemGroup()
+        {
+            systemList = new DictionaryList<Type, EcsSystem>();
+        }
+
         public void AddSystem(EcsSystem system)
         {
         }

@@ -5,6 +5,15 @@ namespace Nap.NapECS
 {
 	public class EcsWorld
 	{
+		public EcsWorld()
+		{
+			entityGroup = new EcsEntityGroup();
+			componentGroup = new EcsComponentGroup();
+			filterGroup = new EcsFilterGroup();
+			systemGroup = new EcsSystemGroup();
+			_entityPool = new ObjectPool<EcsEntity>(16, 0, null, null);
+		}
+
 		public void CreateSystems(IEnumerable<Type> types)
 		{
 		}
@@ -35,6 +44,19 @@ namespace Nap.NapECS
 
 		public void OnDestroy()
 		{
+			systemGroup.Destroy();
+			List<EcsEntity> entities = new List<EcsEntity>();
+			foreach (EcsEntity entity in entityGroup.entityList)
+			{
+				entities.Add(entity);
+			}
+			foreach (EcsEntity entity in entities)
+			{
+				DestroyEntity(entity, null);
+			}
+			entityGroup.Destroy();
+			componentGroup.Destroy();
+			filterGroup.Destroy();
 		}
 
 		public void AddSystem(EcsSystem system)
@@ -51,7 +73,7 @@ namespace Nap.NapECS
 
 		public EcsEntity CreateEntity(List<EcsComponent> componentList)
 		{
-			return null;
+			return CreateEntity(componentList, _entityPool.Spawn);
 		}
 
 		/// <summary>
@@ -60,11 +82,18 @@ namespace Nap.NapECS
 		/// </summary>
 		public EcsEntity CreateEntity(List<EcsComponent> componentList, Func<EcsEntity> creator)
 		{
-			return null;
+			EcsEntity entity = creator().Init(this);
+			AddComponentsToEntity(entity, componentList);
+			return entity;
 		}
 
 		public void AddComponentsToEntity(EcsEntity entity, List<EcsComponent> componentList)
 		{
+			foreach (EcsComponent component in componentList)
+			{
+				AddComponentToEntity(entity, component, false);
+			}
+			filterGroup.Refresh(entity);
 		}
 
 		/// <summary>
@@ -72,18 +101,39 @@ namespace Nap.NapECS
 		/// </summary>
 		public void AddComponentToEntity(EcsEntity entity, EcsComponent component, bool refreshFilter = true)
 		{
+			component.entityId = entity.id;
+			componentGroup.Add(component);
+			entity.OnAddComponent(component);
+			if (refreshFilter)
+			{
+				filterGroup.Refresh(entity);
+			}
 		}
 
 		public void RemoveComponentFromEntity(EcsEntity entity, EcsComponent component)
 		{
+			entity.OnRemoveComponent(component);
+			componentGroup.Remove(component);
+			filterGroup.Refresh(entity);
+			component.Destroy();
 		}
 
 		public void DisableComponentFromEntity(EcsEntity entity, List<EcsComponent> components)
 		{
+			foreach (EcsComponent component in components)
+			{
+				entity.OnRemoveComponent(component);
+			}
+			filterGroup.Refresh(entity);
 		}
 
 		public void EnableComponentFromEntity(EcsEntity entity, List<EcsComponent> components)
 		{
+			foreach (EcsComponent component in components)
+			{
+				entity.OnAddComponent(component);
+			}
+			filterGroup.Refresh(entity);
 		}
 
 		/// <summary>
@@ -92,6 +142,30 @@ namespace Nap.NapECS
 		/// </summary>
 		public void DestroyEntity(EcsEntity entity, Action<EcsEntity> collector)
 		{
+			foreach (EcsFilter filter in filterGroup.filterList)
+			{
+				if (filter.Contains(entity))
+				{
+					filter.RemoveEntityFromFilter(entity);
+				}
+			}
+			foreach (uint componentId in new List<uint>(entity.componentIdList))
+			{
+				EcsComponent component = componentGroup.GetComponent(componentId);
+				entity.OnRemoveComponent(component);
+				componentGroup.Remove(component);
+				component.Destroy();
+			}
+			entityGroup.RemoveEntity(entity);
+			entity.OnDestroy();
+			if (collector != null)
+			{
+				collector(entity);
+			}
+			else
+			{
+				_entityPool.Recycle(entity);
+			}
 		}
 
 		public T GetSystem<T>(EcsWorld world) where T : EcsSystem

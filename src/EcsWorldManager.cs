@@ -11,19 +11,34 @@ namespace Nap.NapECS
 		/// </summary>
 		void ICreatable.Create()
 		{
+			worldList = new List<EcsWorld>();
+			defaultWorld = CreateWorld();
 		}
 
 		public void Dispose()
 		{
+			foreach (EcsWorld world in worldList)
+			{
+				world.OnDestroy();
+			}
+			worldList.Clear();
 		}
 
 		public EcsWorld CreateWorld()
 		{
-			return null;
+			EcsWorld world = new EcsWorld();
+			worldList.Add(world);
+			return world;
 		}
 
 		public void DestroyWorld(EcsWorld world)
 		{
+			world.OnDestroy();
+			worldList.Remove(world);
+			if (defaultWorld == world)
+			{
+				defaultWorld = null;
+			}
 		}
 
 		public List<EcsWorld> worldList;
