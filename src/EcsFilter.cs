@@ -55,35 +55,126 @@ namespace Nap.NapECS
 
         public string DebugName;
 
+        public EcsFilter()
+        {
+            entityList = new DictionaryList<uint, EcsEntity>();
+            asyncComponentSet = new Dictionary<uint, HashSet<EcsComponent>>();
+            componentDict = new Dictionary<Type, List<EcsComponent>>();
+            componentDictForEach = new Dictionary<Type, List<EcsComponent>>();
+            readyEntitySet = new HashSet<uint>();
+            includeTypeList = new List<Type>();
+            excludeTypeList = new List<Type>();
+            waitTypeList = new List<Type>();
+        }
+
+        internal void Init(EcsWorld world)
+        {
+            worldRef = world;
+        }
+
         public void AddEntityToFilter(EcsEntity entity)
         {
+            entityList.Add(entity.id, entity);
+            foreach (KeyValuePair<Type, List<EcsComponent>> pair in componentDict)
+            {
+                pair.Value.Add(entity.GetComponent(pair.Key));
+            }
+            foreach (Type type in waitTypeList)
+            {
+                EcsComponent component = entity.GetComponent(type);
+                if (component != null && component.IsAsync && !component.IsReady)
+                {
+                    AddToAsyncDict(entity.id, component);
+                }
+            }
+            if (!asyncComponentSet.ContainsKey(entity.id))
+            {
+                readyEntitySet.Add(entity.id);
+            }
+            isDirty = true;
+            if (OnAddEntityAction != null)
+            {
+                OnAddEntityAction(entity);
+            }
+            if (OnPostAddEntityAction != null)
+            {
+                OnPostAddEntityAction(entity);
+            }
         }
 
         public void RemoveEntityFromFilter(EcsEntity entity)
         {
+            int index = 0;
+            foreach (EcsEntity member in entityList)
+            {
+                if (member == entity)
+                {
+                    break;
+                }
+                index++;
+            }
+            entityList.Remove(entity.id);
+            foreach (List<EcsComponent> components in componentDict.Values)
+            {
+                components.RemoveAt(index);
+            }
+            StopWaiting(entity.id);
+            readyEntitySet.Remove(entity.id);
+            isDirty = true;
+            if (OnRemoveEntityAction != null)
+            {
+                OnRemoveEntityAction(entity);
+            }
         }
 
         internal void ClearEntityReadySet()
         {
+            readyEntitySet.Clear();
         }
 
         internal HashSet<uint> GetEntityReadySetCopy()
         {
-            return null;
+            return new HashSet<uint>(readyEntitySet);
         }
 
         public void Destroy()
         {
+            foreach (uint entityId in new List<uint>(asyncComponentSet.Keys))
+            {
+                StopWaiting(entityId);
+            }
+            entityList.Clear();
+            foreach (List<EcsComponent> components in componentDict.Values)
+            {
+                components.Clear();
+            }
+            componentDictForEach.Clear();
+            readyEntitySet.Clear();
+            isDirty = true;
         }
 
         public bool IsCompatible(EcsEntity entity)
         {
-            return default(bool);
+            foreach (Type type in includeTypeList)
+            {
+                if (!entity.HasComponent(type))
+                {
+                    return false;
+                }
+            }
+            foreach (Type type in excludeTypeList)
+            {
+                if (entity.HasComponent(type))
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         public bool Contains(EcsEntity entity)
         {
-            return default(bool);
+            return entity != null && entityList.Contains(entity.id);
         }
 
         /// <summary>
@@ -92,72 +183,86 @@ namespace Nap.NapECS
         /// </summary>
         public EcsFilter Include<Inc1>() 
         {
-            return null;
+            AddIncludeType(typeof(Inc1));
+            return this;
         }
 
         public EcsFilter Include<Inc1, Inc2>() 
         {
-            return null;
+            AddIncludeType(typeof(Inc1), typeof(Inc2));
+            return this;
         }
 
         public EcsFilter Include<Inc1, Inc2, Inc3>() 
         {
-            return null;
+            AddIncludeType(typeof(Inc1), typeof(Inc2), typeof(Inc3));
+            return this;
         }
 
         public EcsFilter Include<Inc1, Inc2, Inc3, Inc4>() 
         {
-            return null;
+            AddIncludeType(typeof(Inc1), typeof(Inc2), typeof(Inc3), typeof(Inc4));
+            return this;
         }
 
         public EcsFilter Include<Inc1, Inc2, Inc3, Inc4, Inc5>() 
         {
-            return null;
+            AddIncludeType(typeof(Inc1), typeof(Inc2), typeof(Inc3), typeof(Inc4), typeof(Inc5));
+            return this;
         }
 
         public EcsFilter Include<Inc1, Inc2, Inc3, Inc4, Inc5, Inc6>() 
         {
-            return null;
+            AddIncludeType(typeof(Inc1), typeof(Inc2), typeof(Inc3), typeof(Inc4), typeof(Inc5), typeof(Inc6));
+            return this;
         }
 
         public EcsFilter Include<Inc1, Inc2, Inc3, Inc4, Inc5, Inc6, Inc7>() 
         {
-            return null;
+            AddIncludeType(typeof(Inc1), typeof(Inc2), typeof(Inc3), typeof(Inc4), typeof(Inc5), typeof(Inc6), typeof(Inc7));
+            return this;
         }
 
         public EcsFilter Include<Inc1, Inc2, Inc3, Inc4, Inc5, Inc6, Inc7, Inc8>()
         {
-            return null;
+            AddIncludeType(typeof(Inc1), typeof(Inc2), typeof(Inc3), typeof(Inc4), typeof(Inc5), typeof(Inc6), typeof(Inc7), typeof(Inc8));
+            return this;
         }
 
         public EcsFilter Exclude<Exc1>() 
         {
-            return null;
+            AddExcludeType(typeof(Exc1));
+            return this;
         }
 
         public EcsFilter Exclude<Exc1, Exc2>() 
         {
-            return null;
+            AddExcludeType(typeof(Exc1), typeof(Exc2));
+            return this;
         }
 
         public EcsFilter Exclude<Exc1, Exc2, Exc3>() 
         {
-            return null;
+            AddExcludeType(typeof(Exc1), typeof(Exc2), typeof(Exc3));
+            return this;
         }
 
         public EcsFilter Exclude<Exc1, Exc2, Exc3, Exc4>() 
         {
-            return null;
+            AddExcludeType(typeof(Exc1), typeof(Exc2), typeof(Exc3), typeof(Exc4));
+            return this;
         }
 
         public EcsFilter WaitReady<W1>() 
         {
-            return null;
+            AddWaitType(typeof(W1));
+            return this;
         }
 
         public EcsFilter WaitReady<W1, W2>() 
         {
-            return null;
+            AddWaitType(typeof(W1), typeof(W2));
+            return this;
         }
 
         /// <summary>
@@ -167,12 +272,28 @@ namespace Nap.NapECS
         public void ForEach<T1>(Action<T1> callback) 
             where T1 : EcsComponent
         {
+            List<EcsComponent>[] lists = GetForEachLists(typeof(T1));
+            for (int i = 0; i < lists[0].Count; i++)
+            {
+                if (IsVisible(lists[0][i].entityId))
+                {
+                    callback((T1)lists[0][i]);
+                }
+            }
         }
 
         public void ForEach<T1, T2>(Action<T1, T2> callback)
             where T1 : EcsComponent
             where T2 : EcsComponent
         {
+            List<EcsComponent>[] lists = GetForEachLists(typeof(T1), typeof(T2));
+            for (int i = 0; i < lists[0].Count; i++)
+            {
+                if (IsVisible(lists[0][i].entityId))
+                {
+                    callback((T1)lists[0][i], (T2)lists[1][i]);
+                }
+            }
         }
 
 
@@ -181,6 +302,14 @@ namespace Nap.NapECS
             where T2 : EcsComponent
             where T3 : EcsComponent
         {
+            List<EcsComponent>[] lists = GetForEachLists(typeof(T1), typeof(T2), typeof(T3));
+            for (int i = 0; i < lists[0].Count; i++)
+            {
+                if (IsVisible(lists[0][i].entityId))
+                {
+                    callback((T1)lists[0][i], (T2)lists[1][i], (T3)lists[2][i]);
+                }
+            }
         }
 
         public void ForEach<T1, T2, T3, T4>(Action<T1, T2, T3, T4> callback)
@@ -189,6 +318,14 @@ namespace Nap.NapECS
             where T3 : EcsComponent
             where T4 : EcsComponent
         {
+            List<EcsComponent>[] lists = GetForEachLists(typeof(T1), typeof(T2), typeof(T3), typeof(T4));
+            for (int i = 0; i < lists[0].Count; i++)
+            {
+                if (IsVisible(lists[0][i].entityId))
+                {
+                    callback((T1)lists[0][i], (T2)lists[1][i], (T3)lists[2][i], (T4)lists[3][i]);
+                }
+            }
         }
 
         public void ForEach<T1, T2, T3, T4, T5>(Action<T1, T2, T3, T4, T5> callback)
@@ -198,6 +335,14 @@ namespace Nap.NapECS
             where T4 : EcsComponent
             where T5 : EcsComponent
         {
+            List<EcsComponent>[] lists = GetForEachLists(typeof(T1), typeof(T2), typeof(T3), typeof(T4), typeof(T5));
+            for (int i = 0; i < lists[0].Count; i++)
+            {
+                if (IsVisible(lists[0][i].entityId))
+                {
+                    callback((T1)lists[0][i], (T2)lists[1][i], (T3)lists[2][i], (T4)lists[3][i], (T5)lists[4][i]);
+                }
+            }
         }
 
         public void ForEach<T1, T2, T3, T4, T5, T6>(Action<T1, T2, T3, T4, T5, T6> callback)
@@ -208,6 +353,14 @@ namespace Nap.NapECS
             where T5 : EcsComponent
             where T6 : EcsComponent
         {
+            List<EcsComponent>[] lists = GetForEachLists(typeof(T1), typeof(T2), typeof(T3), typeof(T4), typeof(T5), typeof(T6));
+            for (int i = 0; i < lists[0].Count; i++)
+            {
+                if (IsVisible(lists[0][i].entityId))
+                {
+                    callback((T1)lists[0][i], (T2)lists[1][i], (T3)lists[2][i], (T4)lists[3][i], (T5)lists[4][i], (T6)lists[5][i]);
+                }
+            }
         }
 
         public void ForEach<T1, T2, T3, T4, T5, T6, T7>(Action<T1, T2, T3, T4, T5, T6, T7> callback)
@@ -219,6 +372,14 @@ namespace Nap.NapECS
             where T6 : EcsComponent
             where T7 : EcsComponent
         {
+            List<EcsComponent>[] lists = GetForEachLists(typeof(T1), typeof(T2), typeof(T3), typeof(T4), typeof(T5), typeof(T6), typeof(T7));
+            for (int i = 0; i < lists[0].Count; i++)
+            {
+                if (IsVisible(lists[0][i].entityId))
+                {
+                    callback((T1)lists[0][i], (T2)lists[1][i], (T3)lists[2][i], (T4)lists[3][i], (T5)lists[4][i], (T6)lists[5][i], (T7)lists[6][i]);
+                }
+            }
         }
 
         public void ForEach<T1, T2, T3, T4, T5, T6, T7, T8>(Action<T1, T2, T3, T4, T5, T6, T7, T8> callback)
@@ -231,6 +392,14 @@ namespace Nap.NapECS
             where T7 : EcsComponent
             where T8 : EcsComponent
         {
+            List<EcsComponent>[] lists = GetForEachLists(typeof(T1), typeof(T2), typeof(T3), typeof(T4), typeof(T5), typeof(T6), typeof(T7), typeof(T8));
+            for (int i = 0; i < lists[0].Count; i++)
+            {
+                if (IsVisible(lists[0][i].entityId))
+                {
+                    callback((T1)lists[0][i], (T2)lists[1][i], (T3)lists[2][i], (T4)lists[3][i], (T5)lists[4][i], (T6)lists[5][i], (T7)lists[6][i], (T8)lists[7][i]);
+                }
+            }
         }
 
         /// <summary>
@@ -241,11 +410,15 @@ namespace Nap.NapECS
         public void Query<T1>(EcsEntity entity, out T1 component1) where T1 : EcsComponent
         {
             component1 = null;
+            if (Contains(entity))
+            {
+                component1 = entity.GetComponent<T1>();
+            }
         }
 
         public void Query<T1>(uint entityId, out T1 component1) where T1 : EcsComponent
         {
-            component1 = null;
+            Query(worldRef.entityGroup.GetEntity(entityId), out component1);
         }
 
         public void Query<T1, T2>(EcsEntity entity, out T1 component1, out T2 component2) 
@@ -254,14 +427,18 @@ namespace Nap.NapECS
         {
             component1 = null;
             component2 = null;
+            if (Contains(entity))
+            {
+                component1 = entity.GetComponent<T1>();
+                component2 = entity.GetComponent<T2>();
+            }
         }
 
         public void Query<T1, T2>(uint entityId, out T1 component1, out T2 component2) 
             where T1 : EcsComponent 
             where T2 : EcsComponent
         {
-            component1 = null;
-            component2 = null;
+            Query(worldRef.entityGroup.GetEntity(entityId), out component1, out component2);
         }
 
         public void Query<T1, T2, T3>(EcsEntity entity, out T1 component1, out T2 component2, out T3 component3) 
@@ -272,6 +449,12 @@ namespace Nap.NapECS
             component1 = null;
             component2 = null;
             component3 = null;
+            if (Contains(entity))
+            {
+                component1 = entity.GetComponent<T1>();
+                component2 = entity.GetComponent<T2>();
+                component3 = entity.GetComponent<T3>();
+            }
         }
 
         public void Query<T1, T2, T3>(uint entityId, out T1 component1, out T2 component2, out T3 component3) 
@@ -279,9 +462,7 @@ namespace Nap.NapECS
             where T2 : EcsComponent 
             where T3 : EcsComponent
         {
-            component1 = null;
-            component2 = null;
-            component3 = null;
+            Query(worldRef.entityGroup.GetEntity(entityId), out component1, out component2, out component3);
         }
 
         public void Query<T1, T2, T3, T4>(EcsEntity entity, out T1 component1, out T2 component2, out T3 component3, out T4 component4) 
@@ -294,6 +475,13 @@ namespace Nap.NapECS
             component2 = null;
             component3 = null;
             component4 = null;
+            if (Contains(entity))
+            {
+                component1 = entity.GetComponent<T1>();
+                component2 = entity.GetComponent<T2>();
+                component3 = entity.GetComponent<T3>();
+                component4 = entity.GetComponent<T4>();
+            }
         }
 
         public void Query<T1, T2, T3, T4>(uint entityId, out T1 component1, out T2 component2, out T3 component3, out T4 component4) 
@@ -302,10 +490,7 @@ namespace Nap.NapECS
             where T3 : EcsComponent 
             where T4 : EcsComponent
         {
-            component1 = null;
-            component2 = null;
-            component3 = null;
-            component4 = null;
+            Query(worldRef.entityGroup.GetEntity(entityId), out component1, out component2, out component3, out component4);
         }
 
         public void Query<T1, T2, T3, T4, T5>(EcsEntity entity, out T1 component1, out T2 component2, out T3 component3, out T4 component4, out T5 component5) 
@@ -320,6 +505,14 @@ namespace Nap.NapECS
             component3 = null;
             component4 = null;
             component5 = null;
+            if (Contains(entity))
+            {
+                component1 = entity.GetComponent<T1>();
+                component2 = entity.GetComponent<T2>();
+                component3 = entity.GetComponent<T3>();
+                component4 = entity.GetComponent<T4>();
+                component5 = entity.GetComponent<T5>();
+            }
         }
 
         public void Query<T1, T2, T3, T4, T5>(uint entityId, out T1 component1, out T2 component2, out T3 component3, out T4 component4, out T5 component5) 
@@ -329,11 +522,7 @@ namespace Nap.NapECS
             where T4 : EcsComponent
             where T5 : EcsComponent
         {
-            component1 = null;
-            component2 = null;
-            component3 = null;
-            component4 = null;
-            component5 = null;
+            Query(worldRef.entityGroup.GetEntity(entityId), out component1, out component2, out component3, out component4, out component5);
         }
 
         public void Query<T1, T2, T3, T4, T5, T6>(EcsEntity entity, out T1 component1, out T2 component2, out T3 component3, out T4 component4, out T5 component5, out T6 component6) 
@@ -350,6 +539,15 @@ namespace Nap.NapECS
             component4 = null;
             component5 = null;
             component6 = null;
+            if (Contains(entity))
+            {
+                component1 = entity.GetComponent<T1>();
+                component2 = entity.GetComponent<T2>();
+                component3 = entity.GetComponent<T3>();
+                component4 = entity.GetComponent<T4>();
+                component5 = entity.GetComponent<T5>();
+                component6 = entity.GetComponent<T6>();
+            }
         }
 
         public void Query<T1, T2, T3, T4, T5, T6>(uint entityId, out T1 component1, out T2 component2, out T3 component3, out T4 component4, out T5 component5, out T6 component6) 
@@ -360,22 +558,46 @@ namespace Nap.NapECS
             where T5 : EcsComponent
             where T6 : EcsComponent
         {
-            component1 = null;
-            component2 = null;
-            component3 = null;
-            component4 = null;
-            component5 = null;
-            component6 = null;
+            Query(worldRef.entityGroup.GetEntity(entityId), out component1, out component2, out component3, out component4, out component5, out component6);
         }
 
         private bool IsEntityPaused(uint entityId)
         {
-            return default(bool);
+            EcsEntity entity = worldRef.entityGroup.GetEntity(entityId);
+            return entity != null && entity.IsPause;
+        }
+
+        /// <summary>
+        /// An entity that is in the filter, not paused and waits for no component.
+        /// </summary>
+        private bool IsVisible(uint entityId)
+        {
+            return readyEntitySet.Contains(entityId) && !IsEntityPaused(entityId);
+        }
+
+        private List<EcsComponent>[] GetForEachLists(params Type[] types)
+        {
+            if (isDirty)
+            {
+                UpdateCache();
+            }
+            List<EcsComponent>[] lists = new List<EcsComponent>[types.Length];
+            for (int i = 0; i < types.Length; i++)
+            {
+                lists[i] = componentDictForEach[types[i]];
+            }
+            return lists;
         }
 
         protected List<EcsComponent> InitEmptyComponentDict(Type t)
         {
-            return null;
+            List<EcsComponent> components;
+            if (!componentDict.TryGetValue(t, out components))
+            {
+                components = new List<EcsComponent>();
+                componentDict[t] = components;
+            }
+            return components;
         }
 
         /// <summary>
@@ -383,38 +605,127 @@ namespace Nap.NapECS
         /// </summary>
         protected void AddIncludeType(params Type[] types)
         {
+            includeTypeList.AddRange(types);
+            foreach (Type t in types)
+            {
+                InitEmptyComponentDict(t);
+            }
         }
 
         protected void AddExcludeType(params Type[] types)
         {
+            excludeTypeList.AddRange(types);
         }
 
         protected void AddWaitType(params Type[] types)
         {
+            waitTypeList.AddRange(types);
         }
 
+        /// <summary>
+        /// Copies every list, so a ForEach that is running keeps the lists it started with.
+        /// </summary>
         protected void UpdateCache()
         {
+            foreach (KeyValuePair<Type, List<EcsComponent>> pair in componentDict)
+            {
+                componentDictForEach[pair.Key] = new List<EcsComponent>(pair.Value);
+            }
+            isDirty = false;
         }
 
         private void AddToAsyncDict(uint entityId, EcsComponent component)
         {
+            HashSet<EcsComponent> components;
+            if (!asyncComponentSet.TryGetValue(entityId, out components))
+            {
+                components = new HashSet<EcsComponent>();
+                asyncComponentSet[entityId] = components;
+            }
+            if (components.Add(component))
+            {
+                component.OnPreReady += OnComponentPreReady;
+                component.OnReady += OnComponentReady;
+                component.OnPostReady += OnComponentPostReady;
+            }
         }
 
         private void RemoveFromAsyncDict(uint entityId, EcsComponent component)
         {
+            component.OnPreReady -= OnComponentPreReady;
+            component.OnReady -= OnComponentReady;
+            component.OnPostReady -= OnComponentPostReady;
+            HashSet<EcsComponent> components;
+            if (asyncComponentSet.TryGetValue(entityId, out components) && components.Remove(component) && components.Count == 0)
+            {
+                asyncComponentSet.Remove(entityId);
+            }
+        }
+
+        /// <summary>
+        /// Takes the entity out of asyncComponentSet, unhooking every component it waits for.
+        /// </summary>
+        private void StopWaiting(uint entityId)
+        {
+            HashSet<EcsComponent> components;
+            if (asyncComponentSet.TryGetValue(entityId, out components))
+            {
+                foreach (EcsComponent component in new List<EcsComponent>(components))
+                {
+                    RemoveFromAsyncDict(entityId, component);
+                }
+            }
+        }
+
+        /// <summary>
+        /// True when the entity waits and every component it waits for is ready.
+        /// </summary>
+        private bool IsWaitOver(uint entityId)
+        {
+            HashSet<EcsComponent> components;
+            if (!asyncComponentSet.TryGetValue(entityId, out components))
+            {
+                return false;
+            }
+            foreach (EcsComponent component in components)
+            {
+                if (!component.IsReady)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         private void OnComponentPreReady(EcsComponent component)
         {
+            if (IsWaitOver(component.entityId) && OnEntityReadyPreAction != null)
+            {
+                OnEntityReadyPreAction(component.entityId);
+            }
         }
 
         private void OnComponentReady(EcsComponent component)
         {
+            if (IsWaitOver(component.entityId) && OnEntityReadyAction != null)
+            {
+                OnEntityReadyAction(component.entityId);
+            }
         }
 
         private void OnComponentPostReady(EcsComponent component)
         {
+            uint entityId = component.entityId;
+            if (!IsWaitOver(entityId))
+            {
+                return;
+            }
+            if (OnEntityReadyPostAction != null)
+            {
+                OnEntityReadyPostAction(entityId);
+            }
+            StopWaiting(entityId);
+            readyEntitySet.Add(entityId);
         }
     }
 }

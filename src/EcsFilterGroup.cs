@@ -17,14 +17,32 @@ namespace Nap.NapECS
 
         public void Destroy()
         {
+            Dispose();
         }
 
         public void Dispose()
         {
+            foreach (EcsFilter filter in filterList)
+            {
+                filter.Destroy();
+            }
+            filterList.Clear();
         }
 
         public void Refresh(EcsEntity entity)
         {
+            foreach (EcsFilter filter in filterList)
+            {
+                bool isCompatible = filter.IsCompatible(entity);
+                if (isCompatible && !filter.Contains(entity))
+                {
+                    filter.AddEntityToFilter(entity);
+                }
+                else if (!isCompatible && filter.Contains(entity))
+                {
+                    filter.RemoveEntityFromFilter(entity);
+                }
+            }
         }
     }
 }

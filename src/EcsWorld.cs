@@ -65,10 +65,21 @@ namespace Nap.NapECS
 
 		public void AddFilter(EcsFilter filter)
 		{
+			filter.Init(this);
+			filterGroup.filterList.Add(filter);
+			foreach (EcsEntity entity in entityGroup.entityList)
+			{
+				if (filter.IsCompatible(entity))
+				{
+					filter.AddEntityToFilter(entity);
+				}
+			}
 		}
 
 		public void RemoveFilter(EcsFilter fitler)
 		{
+			filterGroup.filterList.Remove(fitler);
+			fitler.Destroy();
 		}
 
 		public EcsEntity CreateEntity(List<EcsComponent> componentList)

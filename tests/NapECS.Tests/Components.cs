@@ -22,3 +22,34 @@ namespace Nap.NapECS.Tests
     {
     }
 }
+
+namespace Nap.NapECS.Tests
+{
+    /// <summary>
+    /// Async until Finish, which sets it ready and invokes its three ready delegates.
+    /// </summary>
+    public class Loader : EcsComponent
+    {
+        protected override void OnPostInit()
+        {
+            SetIsAsync(true);
+        }
+
+        public void Finish()
+        {
+            SetIsReady(true);
+            OnPreReady?.Invoke(this);
+            OnReady?.Invoke(this);
+            OnPostReady?.Invoke(this);
+        }
+    }
+
+    public class LoadingFilter : EcsFilter
+    {
+        public LoadingFilter()
+        {
+            AddIncludeType(typeof(Position));
+            AddWaitType(typeof(Loader));
+        }
+    }
+}
