@@ -17,26 +17,55 @@ namespace Nap.NapECS
 
         public void AddSystem(EcsSystem system)
         {
+            systemList.Add(system.GetType(), system);
         }
 
         public void Start()
         {
+            foreach (EcsSystem system in systemList)
+            {
+                system.Start();
+            }
         }
 
         public void Update(float deltaTime)
         {
+            foreach (EcsSystem system in systemList)
+            {
+                system.Update(deltaTime);
+            }
         }
 
         public void LateUpdate(float deltaTime)
         {
+            foreach (EcsSystem system in systemList)
+            {
+                system.LateUpdate(deltaTime);
+            }
+            foreach (EcsSystem system in systemList)
+            {
+                system.LateUpdateAgain(deltaTime);
+            }
         }
 
         public void PostLateUpdate(float deltaTime)
         {
+            foreach (EcsSystem system in systemList)
+            {
+                system.PostLateUpdate(deltaTime);
+            }
         }
 
         public void FixedUpdate(float deltaTime)
         {
+            foreach (EcsSystem system in systemList)
+            {
+                system.FixedUpdate(deltaTime);
+            }
+            foreach (EcsSystem system in systemList)
+            {
+                system.FixedUpdateAgain(deltaTime);
+            }
         }
 
         /// <summary>
@@ -44,14 +73,24 @@ namespace Nap.NapECS
         /// </summary>
         public void WaitForFixedUpdate()
         {
+            foreach (EcsSystem system in systemList)
+            {
+                system.WaitForFixedUpdate();
+            }
         }
 
         public void Destroy()
         {
+            Dispose();
         }
 
         public void Dispose()
         {
+            foreach (EcsSystem system in systemList)
+            {
+                system.OnDestroy();
+            }
+            systemList.Clear();
         }
     }
 }

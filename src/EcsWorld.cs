@@ -16,30 +16,50 @@ namespace Nap.NapECS
 
 		public void CreateSystems(IEnumerable<Type> types)
 		{
+			List<EcsSystem> systems = new List<EcsSystem>();
+			foreach (Type type in types)
+			{
+				EcsSystemAttribute attribute = GetSystemAttribute(type);
+				if (!type.IsAbstract && typeof(EcsSystem).IsAssignableFrom(type) && attribute != null && attribute.Enable)
+				{
+					systems.Add((EcsSystem)Activator.CreateInstance(type));
+				}
+			}
+			while (systems.Count > 0)
+			{
+				AddSystemAfterRunAfter(systems[0], systems);
+			}
 		}
 
 		public void Start()
 		{
+			systemGroup.Start();
 		}
 
 		public void Update(float deltaTime)
 		{
+			frameCount++;
+			systemGroup.Update(deltaTime);
 		}
 
 		public void LateUpdate(float deltaTime)
 		{
+			systemGroup.LateUpdate(deltaTime);
 		}
 
 		public void PostLateUpdate(float deltaTime)
 		{
+			systemGroup.PostLateUpdate(deltaTime);
 		}
 
 		public void FixedUpdate(float deltaTime)
 		{
+			systemGroup.FixedUpdate(deltaTime);
 		}
 
 		public void WaitForFixedUpdate()
 		{
+			systemGroup.WaitForFixedUpdate();
 		}
 
 		public void OnDestroy()
@@ -61,6 +81,8 @@ namespace Nap.NapECS
 
 		public void AddSystem(EcsSystem system)
 		{
+			system.CreateFilters(this);
+			systemGroup.AddSystem(system);
 		}
 
 		public void AddFilter(EcsFilter filter)
@@ -181,7 +203,33 @@ namespace Nap.NapECS
 
 		public T GetSystem<T>(EcsWorld world) where T : EcsSystem
 		{
+			EcsSystem system;
+			if (systemGroup.systemList.TryGetValue(typeof(T), out system))
+			{
+				return (T)system;
+			}
 			return null;
+		}
+
+		private static EcsSystemAttribute GetSystemAttribute(Type type)
+		{
+			return (EcsSystemAttribute)Attribute.GetCustomAttribute(type, typeof(EcsSystemAttribute));
+		}
+
+		/// <summary>
+		/// Takes the system out of the pending list and adds it, after the pending system that its
+		/// RunAfter names.
+		/// </summary>
+		private void AddSystemAfterRunAfter(EcsSystem system, List<EcsSystem> pending)
+		{
+			pending.Remove(system);
+			Type runAfter = GetSystemAttribute(system.GetType()).RunAfter;
+			EcsSystem before = pending.Find(other => other.GetType() == runAfter);
+			if (before != null)
+			{
+				AddSystemAfterRunAfter(before, pending);
+			}
+			AddSystem(system);
 		}
 
 		/// <summary>
