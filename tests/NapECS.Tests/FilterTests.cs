@@ -37,7 +37,8 @@ namespace Nap.NapECS.Tests
             world.EnableComponentFromEntity(moving, velocity);
             world.RemoveComponentFromEntity(still, still.GetComponent<Position>());
             world.DestroyEntity(stopped, null);
-            Assert.Equal(new[] { "add 1", "post 1", "add 3", "post 3", "add 2", "post 2", "remove 1", "add 1", "post 1", "remove 3", "remove 2" }, events);
+            Assert.Equal(new[] { "add 1", "post 1", "add 3", "post 3", "add 2", "post 2",
+                "remove 1", "add 1", "post 1", "remove 3", "remove 2" }, events);
             Assert.True(filter.Contains(moving));
 
             world.RemoveFilter(filter);
