@@ -21,8 +21,7 @@ namespace Nap.NapECS {
         /// 谨慎使用
         /// </summary>
         public static void Destroy() {
-            // Clears only the local field; the manager still holds the old instance under the type
-            // name.
+            SingletonManager.RemoveSingletonInstance(typeof(T).Name);
             _instance = default(T);
         }
     }

@@ -76,6 +76,9 @@ namespace Nap.NapECS.Tests
             Named named = Singleton<Named>.Ins;
             Assert.Same(named, Singleton<Named>.Ins);
             Assert.Same(named, SingletonManager.GetSingletonInstance("Named"));
+            Singleton<Named>.Destroy();
+            Assert.Null(SingletonManager.GetSingletonInstance("Named"));
+            Assert.Same(Singleton<Named>.Ins, SingletonManager.GetSingletonInstance("Named"));
             SingletonManager.RemoveSingletonInstance("Named");
             Assert.Null(SingletonManager.GetSingletonInstance("Named"));
 
