@@ -98,10 +98,10 @@ namespace Nap.NapECS
 			}
 		}
 
-		public void RemoveFilter(EcsFilter fitler)
+		public void RemoveFilter(EcsFilter filter)
 		{
-			filterGroup.filterList.Remove(fitler);
-			fitler.Destroy();
+			filterGroup.filterList.Remove(filter);
+			filter.Destroy();
 		}
 
 		public EcsEntity CreateEntity(List<EcsComponent> componentList)

@@ -7,7 +7,7 @@ namespace Nap.NapECS {
         /// <summary>
         /// Names listed here are never removed by RemoveSingletonInstance.
         /// </summary>
-        private static HashSet<string> _staticSingetons = new HashSet<string>()
+        private static HashSet<string> _staticSingletons = new HashSet<string>()
         {
                "InterfaceProvider",
                "BridgeServiceDispatcher"
@@ -22,14 +22,14 @@ namespace Nap.NapECS {
         }
 
         public static void RemoveSingletonInstance(string typeName) {
-            if (!_staticSingetons.Contains(typeName)) {
+            if (!_staticSingletons.Contains(typeName)) {
                 _singletons.Remove(typeName);
             }
         }
 
         public static void RemoveSingletonInstance(object singleton) {
             string typeName = singleton.GetType().Name;
-            if (!_staticSingetons.Contains(typeName)) {
+            if (!_staticSingletons.Contains(typeName)) {
                 _singletons.Remove(typeName);
             }
         }
