@@ -50,8 +50,7 @@ namespace Nap.NapECS {
         /// A missing id is ignored. Removal does not touch the Unity binding dictionary.
         /// </summary>
         public void Remove(uint componentId) {
-            EcsComponent component;
-            if (componentList.TryGetValue(componentId, out component) ) {
+            if (componentList.Contains(componentId)) {
                 componentList.Remove(componentId);
             }
         }

@@ -76,8 +76,7 @@ namespace Nap.NapECS {
         public T GetComponent<T>() where T : EcsComponent {
             uint componentId;
             if (_typeToComponentIdDict.TryGetValue(typeof(T), out componentId)) {
-                EcsComponent component = _refWorld.componentGroup.GetComponent(componentId);
-                return (T)component;
+                return (T)_refWorld.componentGroup.GetComponent(componentId);
             }
 
             return null;
@@ -86,8 +85,7 @@ namespace Nap.NapECS {
         public EcsComponent GetComponent(Type componentType) {
             uint componentId;
             if (_typeToComponentIdDict.TryGetValue(componentType, out componentId)) {
-                EcsComponent component = _refWorld.componentGroup.GetComponent(componentId);
-                return component;
+                return _refWorld.componentGroup.GetComponent(componentId);
             }
 
             return null;

@@ -68,8 +68,7 @@ namespace Nap.NapECS {
         public EcsEntity GetEntityByUnityInstanceId(int unityInstanceId) {
             uint entityId;
             if (_unityInstanceIdToEntityIdDict.TryGetValue(unityInstanceId, out entityId)) {
-                EcsEntity entity = GetEntity(entityId);
-                return entity;
+                return GetEntity(entityId);
             }
 
             return null;

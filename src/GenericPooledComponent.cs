@@ -35,8 +35,7 @@ namespace Nap.NapECS {
                 s_Pool = new ObjectPool<T>(initBufferSize, initBufferSize, null, null);
             }
 
-            var component = s_Pool.Spawn();
-            return component;
+            return s_Pool.Spawn();
         }
 
         private static void StoreHandler(EcsComponent obj) {
